@@ -176,7 +176,6 @@ namespace Player
 
     public class PlayerBackpack
     {
-        public object AmmoStorage = new();
         public readonly Dictionary<InventorySlot, BackpackItem> Slots = new();
     }
 

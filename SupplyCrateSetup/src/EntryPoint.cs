@@ -160,9 +160,7 @@ public class SupplyCrateSetup : MonoBehaviour
 
     void SwapGear(PlayerAgent player)
     {
-        var backpack = PlayerBackpackManager.GetBackpack(player.Owner);
-        var ammoStorage = backpack.AmmoStorage;
-        PlayerOfflineGearDataBlock block = new();
+        PlayerOfflineGearDataBlock block;
 
         // Any other wielded slot, such as melee or tool, picks the loadout from the special
         // weapon.
